@@ -209,6 +209,10 @@ namespace Eco.Server.UI
             // value is written back below.
             var sel = new LocalizedFilteredTypeDescriptor(asEditable.GetEditObject());
             newGrid.SelectedObject = sel;
+            // Mono's PropertyValueChangedEventArgs carries the new value as OldValue, so the value
+            // a row held when it was selected, or after its last accepted change, is kept here.
+            object oldValue = null;
+            newGrid.SelectedGridItemChanged += (o, e) => oldValue = e.NewSelection?.Value;
             if (plugin is IEditablePlugin)
             {
                 newGrid.PropertyValueChanged += (o, e) =>
@@ -223,10 +227,11 @@ namespace Eco.Server.UI
                         // on the selected object itself.
                         e.ChangedItem.PropertyDescriptor.SetValue(
                             e.ChangedItem.Parent.Value ?? newGrid.SelectedObject,
-                            e.OldValue);
+                            oldValue);
                     }
                     else
                     {
+                        oldValue = e.ChangedItem.Value;
                         var propertyName = e.ChangedItem.PropertyDescriptor?.Name;
                         // The plugin is told first, then ParamChanged listeners, then the grid is
                         // redrawn so dependent properties show their new values.
