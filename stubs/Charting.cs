@@ -148,12 +148,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
             if (this.Legends.Count == 0)
                 return;
+            float x = plot.Left + 60;
             for (int i = 0; i < this.Series.Count; i++)
             {
-                int y = 8 + i * (this.Font.Height + 2);
                 using var brush = new SolidBrush(Palette[i % Palette.Length]);
-                g.FillRectangle(brush, plot.Right - 150, y + 3, 10, 10);
-                g.DrawString(this.Series[i].Name, this.Font, Brushes.Black, plot.Right - 135, y);
+                g.FillRectangle(brush, x, 9, 10, 10);
+                g.DrawString(this.Series[i].Name, this.Font, Brushes.Black, x + 14, 6);
+                x += 34 + g.MeasureString(this.Series[i].Name, this.Font).Width;
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for one of the game server's plugins: a status readout with graphs and commands.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using Eco.Core.Plugins.Interfaces;
 using Eco.Shared.Utils;
 
@@ -16,7 +17,7 @@ namespace Eco.Core.Plugins
         {
             this.Graphs = new[]
             {
-                new Graph(new Graphable("Managed MB", ManagedMegabytes), new Graphable("Working set MB", () => Environment.WorkingSet / 1048576.0)),
+                new Graph(new Graphable("Managed MB", ManagedMegabytes), new Graphable("Working set MB", () => Process.GetCurrentProcess().WorkingSet64 / 1048576.0)),
                 new Graph(new Graphable("Uptime s", () => TimeUtil.Seconds)),
             };
         }
