@@ -180,7 +180,7 @@ namespace Eco.Server.UI
                     foreach (IDisplayTab displayTab in displayPlugin.DisplayTabs)
                         BuildDisplay(categoryPage, newPage, displays, displayTab);
                 if (plugin is IGraphPlugin graphPlugin)
-                    BuildGraph(plugin, newPage, displays);
+                    BuildGraph(plugin, categoryPage, newPage, displays);
                 if (plugin is ICustomUIPlugin customUIPlugin) {
                     var customUITab = new EcoTabPage(customUIPlugin.GetCustomUIName());
                     object customUIControl = customUIPlugin.GetCustomUIControl();
@@ -313,14 +313,13 @@ namespace Eco.Server.UI
             NativeMethods.SetScrollPosition(displayText.Handle, xpos, ypos);
         }
 
-        private void BuildGraph(IServerPlugin plugin, EcoTabPage newPage, EcoTabControl displays)
+        private void BuildGraph(IServerPlugin plugin, PluginCategoryPage categoryPage, EcoTabPage newPage, EcoTabControl displays)
         {
             var graphPlugin = plugin as IGraphPlugin;
 
             var graphPage = new EcoTabPage(Localizer.DoStr("Graphs"));
             displays.Controls.Add(graphPage);
 
-            var graphSeries = new Dictionary<Series, IGraphable>();
             var numGraphs = 0;
             // The graph tab is rebuilt only when the number of graphs changes. Charts are not
             // rebuilt while the window is minimized.
@@ -350,11 +349,12 @@ namespace Eco.Server.UI
                         area.AxisX.MajorTickMark.Enabled = true;
                         area.AxisY.MajorGrid.Enabled = false;
                         chart.Legends.Add("legend");
+                        var graphSeries = new Dictionary<Series, IGraphable>();
 
                         foreach (var series in item.Series)
                         {
-                            // One FastLine series per graphable. The map ties each chart series to
-                            // the source it samples.
+                            // One FastLine series per graphable. The map ties each series of this
+                            // chart to the source it samples.
                             var newSeries = chart.Series.Add(series.ToString());
                             newSeries.ChartType = SeriesChartType.FastLine;
                             newSeries.BorderWidth = 2;
@@ -377,16 +377,22 @@ namespace Eco.Server.UI
                             // Lets the axes rescale to the points now held.
                             chart.ResetAutoValues();
                         };
+                        // Samples only while the Graphs tab, its plugin's tab and its category's tab
+                        // are all selected, as BuildDisplay does for readouts.
                         var setupEvents = (EventHandler) ((object obj, EventArgs args) =>
                                   {
-                                      if (pluginCategoriesControl.SelectedTab == newPage && displays.SelectedTab == graphPage)
+                                      if (pluginCategoriesControl.SelectedTab == categoryPage.CategoryPage
+                                          && categoryPage.CategoryOptions.SelectedTab == newPage
+                                          && displays.SelectedTab == graphPage)
                                           this.graphQueryTimer.Tick += tickEvent;
                                       else
                                           this.graphQueryTimer.Tick -= tickEvent;
                                   });
 
                         displays.SelectedIndexChanged += setupEvents;
+                        categoryPage.CategoryOptions.SelectedIndexChanged += setupEvents;
                         pluginCategoriesControl.SelectedIndexChanged += setupEvents;
+                        setupEvents(null, null);
                         // Layout: a single graph fills the page. Otherwise each graph goes into
                         // Panel1 of a nested SplitContainer and the last goes into Panel2 of the
                         // deepest one. For three graphs (num1 = 2): the first is in the outer

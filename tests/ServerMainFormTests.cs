@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
 using Eco.Core.Plugins;
 using Eco.Core.Plugins.Interfaces;
 using Eco.Server.UI;
@@ -167,7 +169,7 @@ namespace Eco.Server.UI.Tests
             Pump(1100);
             string first = text.Text;
             Assert.Contains("Status shown", first);
-            var scroll = (ScrollBar)typeof(TextBoxBase).GetField("vscroll", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(text);
+            var scroll = (ScrollBar)typeof(TextBoxBase).GetField("vscroll", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(text);
             scroll.Value = scroll.Maximum / 2;
 
             Pump(2100);
@@ -237,6 +239,28 @@ namespace Eco.Server.UI.Tests
             Assert.NotNull(terrain.Preview);
             Select(form, "World", "World Generator", "Config");
             Assert.Null(terrain.Preview);
+        }
+
+        [Fact]
+        public void GraphsSampleOncePerTickOnlyWhileShown()
+        {
+            var form = Start();
+            var graphs = Select(form, "Overview", "Server Status", "Graphs");
+            var series = Descendants(graphs).OfType<Chart>().SelectMany(c => c.Series).ToList();
+            Assert.Equal(new[] { "Managed MB", "Uptime s", "Working set MB" }, series.Select(s => s.Name).OrderBy(n => n));
+            var timer = (Timer)typeof(ServerMainForm).GetField("graphQueryTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            int ticks = 0;
+            timer.Tick += (s, e) => ticks++;
+            var before = series.Select(s => s.Points.Count).ToList();
+
+            Pump(1000);
+
+            Assert.InRange(ticks, 5, 50);
+            Assert.Equal(before.Select(n => n + ticks), series.Select(s => s.Points.Count));
+            Select(form, "Overview", "Server Status", "Status");
+            before = series.Select(s => s.Points.Count).ToList();
+            Pump(500);
+            Assert.Equal(before, series.Select(s => s.Points.Count));
         }
     }
 }
