@@ -62,7 +62,9 @@ namespace Eco.WorldGenerator.UI
                 e.Graphics.DrawImage(this.preview, this.ClientRectangle);
             }
             var settings = this.plugin.Settings;
-            e.Graphics.DrawString($"Seed {settings.Seed}, Size {settings.Size}", this.Font, Brushes.Yellow, 8, 8);
+            string caption = $"Seed {settings.Seed}, Size {settings.Size}";
+            e.Graphics.FillRectangle(Brushes.Black, new RectangleF(new PointF(8, 8), e.Graphics.MeasureString(caption, this.Font)));
+            e.Graphics.DrawString(caption, this.Font, Brushes.Yellow, 8, 8);
         }
     }
 }
