@@ -21,29 +21,21 @@ namespace Eco.WorldGenerator.UI
             this.Dock = DockStyle.Fill;
             this.DoubleBuffered = true;
             this.BackColor = Color.Black;
-            plugin.ParamChanged += (o, param) => this.Refresh();
+            plugin.ParamChanged += (o, param) =>
+            {
+                if (this.preview != null)
+                    this.BuildPreview();
+                this.Invalidate();
+            };
         }
 
         public Bitmap Preview => this.preview;
 
-        /// <summary>Rebuilds the preview, if there is one, from the current height map and repaints.</summary>
-        public override void Refresh()
-        {
-            if (this.preview != null)
-                this.OnEnter();
-            base.Refresh();
-        }
-
-        /// <summary>Builds the preview from the height map. Mono may call it twice in a row.</summary>
+        /// <summary>Builds the preview once: Mono may report a tab's Enter twice in a row.</summary>
         public void OnEnter()
         {
-            this.preview?.Dispose();
-            var map = this.plugin.HeightMap;
-            this.preview = new Bitmap(map.GetLength(0), map.GetLength(1));
-            for (int x = 0; x < map.GetLength(0); x++)
-                for (int y = 0; y < map.GetLength(1); y++)
-                    this.preview.SetPixel(x, y, Color.FromArgb(map[x, y], map[x, y], map[x, y]));
-            this.Invalidate();
+            if (this.preview == null)
+                this.BuildPreview();
         }
 
         public void OnLeave()
@@ -65,6 +57,17 @@ namespace Eco.WorldGenerator.UI
             string caption = $"Seed {settings.Seed}, Size {settings.Size}";
             e.Graphics.FillRectangle(Brushes.Black, new RectangleF(new PointF(8, 8), e.Graphics.MeasureString(caption, this.Font)));
             e.Graphics.DrawString(caption, this.Font, Brushes.Yellow, 8, 8);
+        }
+
+        private void BuildPreview()
+        {
+            this.preview?.Dispose();
+            var map = this.plugin.HeightMap;
+            this.preview = new Bitmap(map.GetLength(0), map.GetLength(1));
+            for (int x = 0; x < map.GetLength(0); x++)
+                for (int y = 0; y < map.GetLength(1); y++)
+                    this.preview.SetPixel(x, y, Color.FromArgb(map[x, y], map[x, y], map[x, y]));
+            this.Invalidate();
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Eco.WorldGenerator
     /// <summary>Makes a height map from its settings, which the Config tab edits.</summary>
     public class WorldGeneratorPlugin : IServerPlugin, IGUIPlugin, IEditablePlugin, IConfigurablePlugin, ICustomUIPlugin
     {
-        private readonly WorldGeneratorSettings settings = new();
         private readonly TerrainEditorContainer terrainView;
 
         public WorldGeneratorPlugin()
@@ -36,29 +35,29 @@ namespace Eco.WorldGenerator
         /// <summary>Grey levels, Size by Size, made from Seed.</summary>
         public byte[,] HeightMap { get; private set; }
 
-        public WorldGeneratorSettings Settings => this.settings;
+        public WorldGeneratorSettings Settings { get; } = new();
 
         public override string ToString() => "World Generator";
 
         public string GetCategory() => "World";
 
-        public object GetEditObject() => this.settings;
+        public object GetEditObject() => this.Settings;
 
         public void OnEditObjectChanged(object o, string param) => this.Generate();
 
         public void SaveConfig()
         {
             Directory.CreateDirectory("Configs");
-            File.WriteAllText(Path.Combine("Configs", "WorldGenerator.eco"), JsonConvert.SerializeObject(this.settings));
+            File.WriteAllText(Path.Combine("Configs", "WorldGenerator.eco"), JsonConvert.SerializeObject(this.Settings));
         }
 
-        public Task SaveConfigAsAsync(string path) => Task.Run(() => File.WriteAllText(path, JsonConvert.SerializeObject(this.settings)));
+        public Task SaveConfigAsAsync(string path) => Task.Run(() => File.WriteAllText(path, JsonConvert.SerializeObject(this.Settings)));
 
         /// <summary>Reads the settings into the edited object, so the grid and the terrain view show them.</summary>
         public async Task LoadConfigAsync(string path)
         {
             string json = await Task.Run(() => File.ReadAllText(path));
-            JsonConvert.PopulateObject(json, this.settings);
+            JsonConvert.PopulateObject(json, this.Settings);
             this.Generate();
             this.ParamChanged.Invoke(this, null);
         }
@@ -69,10 +68,10 @@ namespace Eco.WorldGenerator
 
         private void Generate()
         {
-            var random = new Random(this.settings.Seed);
-            var map = new byte[this.settings.Size, this.settings.Size];
-            for (int x = 0; x < this.settings.Size; x++)
-                for (int y = 0; y < this.settings.Size; y++)
+            var random = new Random(this.Settings.Seed);
+            var map = new byte[this.Settings.Size, this.Settings.Size];
+            for (int x = 0; x < this.Settings.Size; x++)
+                for (int y = 0; y < this.Settings.Size; y++)
                     map[x, y] = (byte)random.Next(256);
             this.HeightMap = map;
         }
