@@ -48,10 +48,10 @@ namespace Eco.WorldGenerator
         public void SaveConfig()
         {
             Directory.CreateDirectory("Configs");
-            File.WriteAllText(Path.Combine("Configs", "WorldGenerator.eco"), JsonConvert.SerializeObject(this.Settings));
+            this.Write(Path.Combine("Configs", "WorldGenerator.eco"));
         }
 
-        public Task SaveConfigAsAsync(string path) => Task.Run(() => File.WriteAllText(path, JsonConvert.SerializeObject(this.Settings)));
+        public Task SaveConfigAsAsync(string path) => Task.Run(() => this.Write(path));
 
         /// <summary>Reads the settings into the edited object, so the grid and the terrain view show them.</summary>
         public async Task LoadConfigAsync(string path)
@@ -65,6 +65,8 @@ namespace Eco.WorldGenerator
         public string GetCustomUIName() => "Terrain";
 
         public object GetCustomUIControl() => this.terrainView;
+
+        private void Write(string path) => File.WriteAllText(path, JsonConvert.SerializeObject(this.Settings));
 
         private void Generate()
         {
