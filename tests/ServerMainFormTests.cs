@@ -96,6 +96,9 @@ namespace Eco.Server.UI.Tests
             timer.Start();
         }
 
+        private static PropertyGrid ConfigGrid(Control form) =>
+            Select(form, "World", "World Generator", "Config").Controls.OfType<PropertyGrid>().Single();
+
         /// <summary>Selects a row of the Config grid and enters a value, as its editor does.</summary>
         private static void Edit(PropertyGrid grid, string label, object value)
         {
@@ -128,7 +131,7 @@ namespace Eco.Server.UI.Tests
         public void ConfigEditReachesThePluginItsListenersAndTheTerrain()
         {
             var form = Start();
-            var grid = Select(form, "World", "World Generator", "Config").Controls.OfType<PropertyGrid>().Single();
+            var grid = ConfigGrid(form);
             var heard = new List<string>();
             Generator.ParamChanged += (o, param) => heard.Add(param);
             var oldMap = Generator.HeightMap;
@@ -143,7 +146,7 @@ namespace Eco.Server.UI.Tests
         public void RejectedValueShowsTheErrorAndIsWrittenBack()
         {
             var form = Start();
-            var grid = Select(form, "World", "World Generator", "Config").Controls.OfType<PropertyGrid>().Single();
+            var grid = ConfigGrid(form);
             Edit(grid, "Size", 32);
             var heard = new List<string>();
             Generator.ParamChanged += (o, param) => heard.Add(param);
@@ -190,7 +193,7 @@ namespace Eco.Server.UI.Tests
             file.ShowDropDown();
             Assert.All(items, i => Assert.False(i.Enabled));
             file.HideDropDown();
-            var grid = Select(form, "World", "World Generator", "Config").Controls.OfType<PropertyGrid>().Single();
+            var grid = ConfigGrid(form);
             file.ShowDropDown();
             Assert.All(items, i => Assert.True(i.Enabled));
             file.HideDropDown();
