@@ -321,6 +321,9 @@ namespace Eco.Server.UI
             displays.Controls.Add(graphPage);
 
             var numGraphs = 0;
+            // Detaches the current charts' handlers, so charts dropped by a rebuild are no longer
+            // sampled or kept.
+            Action detachCharts = null;
             // The graph tab is rebuilt only when the number of graphs changes. Charts are not
             // rebuilt while the window is minimized.
             this.graphTimer.Tick += (object graphObj, EventArgs graphArgs ) =>
@@ -331,6 +334,8 @@ namespace Eco.Server.UI
                 if (graphs.Count() != numGraphs)
                 {
                     numGraphs = graphs.Count();
+                    detachCharts?.Invoke();
+                    detachCharts = null;
                     graphPage.Controls.Clear();
                     SplitContainer splitContainer = null;
                     // Index of the last graph. It decides how charts are laid out below.
@@ -393,6 +398,13 @@ namespace Eco.Server.UI
                         categoryPage.CategoryOptions.SelectedIndexChanged += setupEvents;
                         pluginCategoriesControl.SelectedIndexChanged += setupEvents;
                         setupEvents(null, null);
+                        detachCharts += () =>
+                        {
+                            this.graphQueryTimer.Tick -= tickEvent;
+                            displays.SelectedIndexChanged -= setupEvents;
+                            categoryPage.CategoryOptions.SelectedIndexChanged -= setupEvents;
+                            pluginCategoriesControl.SelectedIndexChanged -= setupEvents;
+                        };
                         // Layout: a single graph fills the page. Otherwise each graph goes into
                         // Panel1 of a nested SplitContainer and the last goes into Panel2 of the
                         // deepest one. For three graphs (num1 = 2): the first is in the outer
