@@ -339,7 +339,7 @@ namespace Eco.Server.UI
                     graphPage.Controls.Clear();
                     SplitContainer splitContainer = null;
                     // Index of the last graph. It decides how charts are laid out below.
-                    int num1 = graphs.Count() - 1;
+                    int lastIndex = graphs.Count() - 1;
                     int index = 0;
                     foreach (var item in graphs)
                     {
@@ -407,9 +407,9 @@ namespace Eco.Server.UI
                         };
                         // Layout: a single graph fills the page. Otherwise each graph goes into
                         // Panel1 of a nested SplitContainer and the last goes into Panel2 of the
-                        // deepest one. For three graphs (num1 = 2): the first is in the outer
+                        // deepest one. For three graphs (lastIndex = 2): the first is in the outer
                         // Panel1, the second in the inner Panel1, the third in the inner Panel2.
-                        if (num1 == 0)
+                        if (lastIndex == 0)
                         {
                             graphPage.Controls.Add(chart);
                         }
@@ -420,7 +420,7 @@ namespace Eco.Server.UI
                             graphPage.Controls.Add(splitContainer);
                             splitContainer.Panel1.Controls.Add(chart);
                         }
-                        else if (index != num1)
+                        else if (index != lastIndex)
                         {
                             SplitContainer sc2 = new SplitContainer();
                             sc2.Dock = DockStyle.Fill;
