@@ -189,8 +189,8 @@ namespace Eco.Server.UI
                     // Custom controls implementing ITabPage are told when their tab is entered and
                     // left.
                     if (customUIControl is ITabPage tabWithSetup) {
-                        customUITab.Enter += (sender, eventArgs) => (customUIControl as ITabPage).OnEnter();
-                        customUITab.Leave += (sender, eventArgs) => (customUIControl as ITabPage).OnLeave();
+                        customUITab.Enter += (sender, eventArgs) => tabWithSetup.OnEnter();
+                        customUITab.Leave += (sender, eventArgs) => tabWithSetup.OnLeave();
                     }
                 }
             });
@@ -384,7 +384,7 @@ namespace Eco.Server.UI
                         };
                         // Samples only while the Graphs tab, its plugin's tab and its category's tab
                         // are all selected, as BuildDisplay does for readouts.
-                        var setupEvents = (EventHandler) ((object obj, EventArgs args) =>
+                        EventHandler setupEvents = (object obj, EventArgs args) =>
                                   {
                                       if (pluginCategoriesControl.SelectedTab == categoryPage.CategoryPage
                                           && categoryPage.CategoryOptions.SelectedTab == newPage
@@ -392,7 +392,7 @@ namespace Eco.Server.UI
                                           this.graphQueryTimer.Tick += tickEvent;
                                       else
                                           this.graphQueryTimer.Tick -= tickEvent;
-                                  });
+                                  };
 
                         displays.SelectedIndexChanged += setupEvents;
                         categoryPage.CategoryOptions.SelectedIndexChanged += setupEvents;
@@ -513,16 +513,16 @@ namespace Eco.Server.UI
         {
             Singleton<PluginManager>.Obj.ForEach((plugin) =>
             {
-                if (plugin is not ICommandablePlugin)
+                if (plugin is not ICommandablePlugin commandablePlugin)
                     return;
                 var tsItem = new EcoToolStripMenuItem(plugin.ToString());
                 tsItem.Font = this.Font;
                 var commands = new Dictionary<string, System.Action>();
-                (plugin as ICommandablePlugin).GetCommands(commands);
+                commandablePlugin.GetCommands(commands);
                 foreach (var command in commands)
                 {
                     var item = tsItem.DropDownItems.Add(command.Key);
-                    item.Click += (EventHandler)((e, o) => command.Value());
+                    item.Click += (sender, args) => command.Value();
                 }
 
                 this.windowMenuStrip.Items.Add(tsItem);
