@@ -207,8 +207,7 @@ namespace Eco.Server.UI
             };
             // Validation runs after the grid has already written the value. On failure the old
             // value is written back below.
-            var sel = new LocalizedFilteredTypeDescriptor(asEditable.GetEditObject());
-            newGrid.SelectedObject = sel;
+            newGrid.SelectedObject = new LocalizedFilteredTypeDescriptor(asEditable.GetEditObject());
             // Mono's PropertyValueChangedEventArgs carries the new value as OldValue, so the value
             // a row held when it was selected, or after its last accepted change, is kept here.
             object oldValue = null;
